@@ -222,9 +222,7 @@ namespace Tellevia.Common
 
         public DataSet getDataSource(string table, string strWhereClause, string strOrder, int intPageSize, ref string[] pages)
         {
-            DataSet ds = new DataSet();
-            pages[1] = "1111111";
-            return ds;
+            return getDataSource(table, "", strWhereClause, strOrder, 0, intPageSize, ref pages);
         }
 
         //返回指定ID的字段值
