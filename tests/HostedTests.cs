@@ -2,6 +2,7 @@ using System.Net;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
+using System.Transactions;
 using WebApplication1.ServiceReference1;
 using Xunit;
 
@@ -14,7 +15,12 @@ namespace Tests
     {
         static ServiceClient NewClient()
         {
-            return new ServiceClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://localhost:8733/Service"));
+            var client = new ServiceClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://localhost:8733/Service"));
+            client.Open();
+            // Mono's ChannelFactory leaves an ambient transaction on the thread that opens it; cleared, so
+            // that SqlConnections opened later on this thread do not enlist in it.
+            Transaction.Current = null;
+            return client;
         }
 
         static string Post(string method, string contentType, string body)
