@@ -149,10 +149,13 @@ class Session(Stream stream, SqliteConnection db)
         foreach (var p in parameters) args[p.Name] = p.Value;
         string Arg(string name) => Convert.ToString(args[name]) ?? "";
         var outputs = new Dictionary<string, long>();
+        // sp_executesql, sent by its procedure id: the statement, the declarations, then the values.
         if (proc == "#10")
         {
             Execute(Translate((string)parameters[0].Value), parameters.Skip(2).ToDictionary(p => p.Name, p => p.Value), 0xFF);
         }
+        // Page @PageIndex (from 1) of @PageSize rows, by @Order as given or else by @PrimaryKey
+        // (descending when @SortType is 1); the counts of matching rows and of pages come back as outputs.
         else if (proc.Equals("GetRecordFromPage", StringComparison.OrdinalIgnoreCase))
         {
             string from = " FROM " + Arg("@TableName") + (Arg("@Where").Trim() != "" ? " WHERE " + Arg("@Where") : "");
@@ -166,6 +169,7 @@ class Session(Stream stream, SqliteConnection db)
             outputs["@TotalCount"] = total;
             outputs["@TotalPageCount"] = (total + size - 1) / size;
         }
+        // The IPLocation row whose range holds the IPv4 address, read as a 32-bit number.
         else if (proc.Equals("GetLocation", StringComparison.OrdinalIgnoreCase))
         {
             long ip = IPAddress.TryParse(Arg("@IP"), out var address) && address.AddressFamily == AddressFamily.InterNetwork
