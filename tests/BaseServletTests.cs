@@ -26,6 +26,11 @@ namespace Tests
             {
                 return getSmallPic(strPic);
             }
+
+            public bool ConnectionOpen
+            {
+                get { return conn != null && conn.State != ConnectionState.Closed; }
+            }
         }
 
         static readonly string[] NewsColumns = { "Title", "Hits" };
@@ -77,6 +82,8 @@ namespace Tests
             Assert.Equal("It's new", servlet.getDataSet("tbNews", 0, where, "").Tables[0].Rows[0]["Title"]);
             Assert.True(servlet.Update("tbNews", "Title", "One", true, where));
             Assert.Equal(7L, servlet.getDataSet("tbNews", 0, where, "").Tables[0].Rows[0]["Hits"]);
+            Assert.True(servlet.Update("tbNews", "Hits", "", false, where));
+            Assert.Equal(0L, servlet.getDataSet("tbNews", 0, where, "").Tables[0].Rows[0]["Hits"]);
             Assert.False(servlet.Update("tbNews", "Title", "None", true, "News_ID = -1"));
         }
 
@@ -152,6 +159,30 @@ namespace Tests
             Assert.Equal("a_Cut_b.jpg", servlet.SmallPic("a_b.jpg"));
             Assert.Equal("a_Cut_b_c.jpg", servlet.SmallPic("a_b_c.jpg"));
             Assert.Equal("/Images/Page_NoPic.jpg", servlet.SmallPic(""));
+        }
+
+        [Fact]
+        public void EveryCallClosesItsConnection()
+        {
+            var servlet = new Servlet();
+            string id = servlet.Add("tbNews", NewsColumns, new[] { "Open", "1" }, NewsTypes).ToString();
+            Assert.False(servlet.ConnectionOpen);
+            string[] pages = { "1", "", "" };
+            var calls = new System.Action[]
+            {
+                () => servlet.getValueById("tbNews", id, "News_ID", "Title"),
+                () => servlet.getValueById("Code", id),
+                () => servlet.Update("tbNews", "Hits", "2", false, "News_ID = " + id),
+                () => servlet.getDataSource("tbNews", "", "", 10, ref pages),
+                () => servlet.Location("1.2.3.4"),
+                () => servlet.Reader("tbNews", 1, "", "").Close(),
+                () => servlet.Delete("tbNews", "News_ID = " + id),
+            };
+            foreach (System.Action call in calls)
+            {
+                call();
+                Assert.False(servlet.ConnectionOpen);
+            }
         }
 
         [Fact]

@@ -1,8 +1,10 @@
+using System;
 using System.Net;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Transactions;
+using WebApplication1;
 using WebApplication1.ServiceReference1;
 using Xunit;
 
@@ -72,6 +74,17 @@ namespace Tests
         {
             Assert.Equal("{\"d\":\"Add\"}", Post("Add", "application/json", "{}"));
             Assert.Contains("<string xmlns=\"http://tempuri.org/\">Add</string>", Post("Add", "application/x-www-form-urlencoded", ""));
+        }
+
+        [Fact]
+        public void WebServiceOpensANewSessionAfterAFailedCall()
+        {
+            Assert.Equal("", new WebService1().Init());
+            // The shared channel breaks, as when the Hoster restarts.
+            Client.service.Abort();
+            Assert.ThrowsAny<Exception>(() => new WebService1().Init());
+            Assert.Equal("", new WebService1().Init());
+            Transaction.Current = null;
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Services;
 using Xunit;
 
@@ -28,6 +29,19 @@ namespace Tests
             Assert.True(second.IsCompleted);
             Assert.Empty(CacheList.list);
             Assert.Equal("Asyn", service.EndAsyn(first));
+        }
+
+        [Fact]
+        public void RequestParkedWhileAddCompletesWaitsForTheNextAdd()
+        {
+            var service = new Services.Service();
+            CacheList.list.Clear();
+            var late = new Thread(() => service.BeginAsyn(null, "late"));
+            service.BeginAsyn(r => { late.Start(); late.Join(500); }, null);
+
+            Assert.Equal("Add", service.Add());
+            late.Join();
+            Assert.Equal("late", Assert.Single(CacheList.list).AsyncState);
         }
 
         [Fact]

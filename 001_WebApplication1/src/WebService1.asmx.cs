@@ -1,3 +1,5 @@
+using System;
+using System.Threading;
 using System.Web;
 using System.Web.Services;
 using System.ServiceModel.Description;
@@ -22,27 +24,42 @@ namespace WebApplication1
         [WebMethod]
         public string Add()
         {
-          return Client.service.Add();
+          return Client.Call(service => service.Add());
 
         }
         [WebMethod]
         public string Read() 
         { 
           // Read forwards to the remote Asyn operation.
-          return Client.service.Asyn();
+          return Client.Call(service => service.Asyn());
         }
         [WebMethod]
         public string Init()
         {
-            return Client.service.Init();
+            return Client.Call(service => service.Init());
         }
     }
     public static class Client
     {
         /// <summary>
         /// One client for the whole app, so every caller shares one WCF session, which the contract
-        /// requires. If the channel faults, later calls through this field fail.
+        /// requires. A call that fails replaces it, so that the next call opens a new session.
         /// </summary>
         public static ServiceClient service = new ServiceClient();
+
+        public static string Call(Func<ServiceClient, string> call)
+        {
+            ServiceClient client = service;
+            try
+            {
+                return call(client);
+            }
+            catch
+            {
+                Interlocked.CompareExchange(ref service, new ServiceClient(), client);
+                client.Abort();
+                throw;
+            }
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace Tellevia.Common
         {
             try
             {
-                if (conn == null)
+                if (conn == null || conn.State == ConnectionState.Closed)
                 {
                     conn = new SqlConnection(strConn);
                     conn.Open();
@@ -78,7 +78,7 @@ namespace Tellevia.Common
                     mySql.Append(strOrder);
                 }
                 SqlCommand cmdTemp = this.getCmd( mySql.ToString());
-                myReader = cmdTemp.ExecuteReader();
+                myReader = cmdTemp.ExecuteReader(CommandBehavior.CloseConnection);
                 return myReader;
             }
             catch (Exception ex)
@@ -199,6 +199,7 @@ namespace Tellevia.Common
                 }
                 DataSet myDataSet = new DataSet();
                 myAdap.Fill(myDataSet);
+                conn.Close();
                 if (myDataSet.Tables.Count > 0)
                 {
                     pages[1] = intPageSize.ToString();
@@ -232,7 +233,7 @@ namespace Tellevia.Common
             {
                 SqlCommand cmdTemp = getCmd(String.Format("SELECT TOP 1 * FROM {0} WHERE {1} = @Id", table, strIdColumn));
                 cmdTemp.Parameters.AddWithValue("@Id", strId);
-                SqlDataReader myReader = cmdTemp.ExecuteReader();
+                SqlDataReader myReader = cmdTemp.ExecuteReader(CommandBehavior.CloseConnection);
                 String strValue = "";
                 using (myReader)
                 {
@@ -257,7 +258,7 @@ namespace Tellevia.Common
             {
                 SqlCommand cmdTemp = getCmd(String.Format("SELECT TOP 1 * FROM {0} WHERE Code_ID = @Id", table));
                 cmdTemp.Parameters.AddWithValue("@Id", strId);
-                SqlDataReader myReader = cmdTemp.ExecuteReader();
+                SqlDataReader myReader = cmdTemp.ExecuteReader(CommandBehavior.CloseConnection);
                 String strValue = "";
                 using (myReader)
                 {
@@ -307,6 +308,7 @@ namespace Tellevia.Common
                 mysSql.Append(")");
                 SqlCommand mysCmd = getCmd(mysSql.ToString() + "SELECT  @@IDENTITY  as  'ID'");
                 int intReturn = int.Parse(mysCmd.ExecuteScalar().ToString());
+                conn.Close();
                 return intReturn;
             }
             catch (Exception e)
@@ -336,6 +338,7 @@ namespace Tellevia.Common
                     }
                     else
                     {
+                        if ("" == strValues[i]) mySql.Append("0");
                         mySql.Append(strValues[i]);
                     }
                     if (i != (strColumns.Length - 1))
@@ -348,6 +351,7 @@ namespace Tellevia.Common
 
                 SqlCommand mysCmd = getCmd(mySql.ToString());
                 int intReturn = mysCmd.ExecuteNonQuery();
+                conn.Close();
                 if (intReturn > 0) return true;
                 else return false;
             }
@@ -388,6 +392,7 @@ namespace Tellevia.Common
                 mySql.Append(strWhereClause);
                 SqlCommand mysCmd = getCmd(mySql.ToString());
                 int intReturn = mysCmd.ExecuteNonQuery();
+                conn.Close();
                 if (intReturn > 0) return true;
                 else return false;
             }
@@ -419,6 +424,7 @@ namespace Tellevia.Common
                 myAdap.SelectCommand.Parameters.Add(para);
                 DataTable table = new DataTable();
                 myAdap.Fill(table);
+                conn.Close();
                 if (table.Rows.Count > 0)
                 {
                     if (table.Rows[0]["local"].ToString() != "")

@@ -19,17 +19,21 @@ namespace Services
         public string Add()
         {
             //当执行Add方法的时候回执行加入到列表中的所有回调实现类的回调
-            if (CacheList.list.Count > 0)
+            // Locked, so that a request parked meanwhile waits for the next Add instead of being cleared.
+            lock (CacheList.list)
             {
-
-                foreach (var cb in CacheList.list)
+                if (CacheList.list.Count > 0)
                 {
-                    // Completes one waiting client request by running its stored callback.
-                    cb.repay();
 
+                    foreach (var cb in CacheList.list)
+                    {
+                        // Completes one waiting client request by running its stored callback.
+                        cb.repay();
+
+                    }
+                    //一次性调用完以后，对列表进行清空
+                    CacheList.list.Clear();
                 }
-                //一次性调用完以后，对列表进行清空
-                CacheList.list.Clear();
             }
             return "Add";
         }
@@ -39,7 +43,8 @@ namespace Services
             //当客户端调用这个方法的时候加入到回调实现类列表中
             MYAsynResult result = new MYAsynResult(userCallback, stateObject);
             // The request stays pending here until a later Add call completes it.
-            CacheList.list.Add(result);
+            lock (CacheList.list)
+                CacheList.list.Add(result);
             return result;
         }
 
