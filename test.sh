@@ -12,11 +12,11 @@ mkdir -p obj
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll > obj/sqlserver.log 2>&1 &
 sqlserver=$!
 rm -f obj/hoster.in && mkfifo obj/hoster.in
-mono 005_Hoster/bin/Debug/net48/Hoster.exe < obj/hoster.in > obj/hoster.log 2>&1 &
+mono Hoster/bin/Debug/net48/Hoster.exe < obj/hoster.in > obj/hoster.log 2>&1 &
 hoster=$!
 exec 3> obj/hoster.in
-bash 001_WebApplication1/start.sh
-web="$(cat 001_WebApplication1/obj/fastcgi.pid)"
+bash WebApplication1/start.sh
+web="$(cat WebApplication1/obj/fastcgi.pid)"
 
 rc=0
 for i in $(seq 60); do grep -q "服务已启动" obj/hoster.log && break; sleep 1; done
@@ -32,5 +32,5 @@ echo >&3
 watchdog=$!
 wait $hoster || { echo "FAIL: the Hoster did not close on a key"; rc=1; }
 kill $watchdog 2> /dev/null
-kill $sqlserver $web $(cat 001_WebApplication1/obj/nginx.pid)
+kill $sqlserver $web $(cat WebApplication1/obj/nginx.pid)
 exit $rc

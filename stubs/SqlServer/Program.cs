@@ -1,4 +1,4 @@
-// SQL Server stand-in: not SQL Server. A small server for running BaseServlet (002_TelleviaCommon)
+// SQL Server stand-in: not SQL Server. A small server for running BaseServlet (Tellevia.Common)
 // on a machine without SQL Server. It listens on localhost:1433, speaks the part of TDS 7.4 that
 // BaseServlet's calls use (PRELOGIN without encryption, LOGIN7 taking any user, SQL batches, RPC
 // for sp_executesql and the Qms procedures GetRecordFromPage and GetLocation) and runs the
