@@ -11,8 +11,8 @@ namespace Service.Data
     public class GetData
     {
         [DataMember]
-        private System.Data.DataSet _Dataset;
-        public System.Data.DataSet Dataset
+        private DataSet _Dataset;
+        public DataSet Dataset
         {
             get
             {

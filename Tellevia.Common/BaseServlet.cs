@@ -66,7 +66,7 @@ namespace Tellevia.Common
                 }
                 mySql.Append(" * ");
                 mySql.Append("FROM ");
-                mySql.Append(table.ToString());
+                mySql.Append(table);
                 if (strWhereClause != "")
                 {
                     mySql.Append(" WHERE ");
@@ -104,7 +104,7 @@ namespace Tellevia.Common
                 }
                 mySql.Append(" * ");
                 mySql.Append("FROM ");
-                mySql.Append(table.ToString());
+                mySql.Append(table);
                 if (strWhereClause != "")
                 {
                     mySql.Append(" WHERE ");
@@ -186,13 +186,13 @@ namespace Tellevia.Common
                 paras.Add(new SqlParameter("@Where", strWhereClause));
                 paras.Add(new SqlParameter("@Order", strOrder));
                 paras.Add(new SqlParameter("@SortType", intSortType));
-                paras.Add(new SqlParameter("@RecorderCount", System.Data.SqlDbType.BigInt));
+                paras.Add(new SqlParameter("@RecorderCount", SqlDbType.BigInt));
                 paras.Add(new SqlParameter("@PageSize", intPageSize));
                 paras.Add(new SqlParameter("@PageIndex", intPageIndex));
-                paras.Add(new SqlParameter("@TotalCount", System.Data.SqlDbType.Int));
-                paras.Add(new SqlParameter("@TotalPageCount", System.Data.SqlDbType.Int));
+                paras.Add(new SqlParameter("@TotalCount", SqlDbType.Int));
+                paras.Add(new SqlParameter("@TotalPageCount", SqlDbType.Int));
                 paras[9].Direction = ParameterDirection.Output;
-                paras[10].Direction = System.Data.ParameterDirection.Output;
+                paras[10].Direction = ParameterDirection.Output;
                 foreach (SqlParameter parameter in paras)
                 {
                     myAdap.SelectCommand.Parameters.Add(parameter);
@@ -282,32 +282,32 @@ namespace Tellevia.Common
         {
             try
             {
-                StringBuilder mysSql = new StringBuilder();
-                mysSql.Append("INSERT INTO ");
-                mysSql.Append(table.ToString());
-                mysSql.Append("(");
+                StringBuilder mySql = new StringBuilder();
+                mySql.Append("INSERT INTO ");
+                mySql.Append(table);
+                mySql.Append("(");
                 for (int i = 0; i < strColumns.Length; i++)
                 {
-                    mysSql.Append(strColumns[i]);
-                    if (i != (strColumns.Length - 1)) mysSql.Append(",");
+                    mySql.Append(strColumns[i]);
+                    if (i != (strColumns.Length - 1)) mySql.Append(",");
                 }
-                mysSql.Append(")VALUES(");
-                for (int i1 = 0; i1 < strValues.Length; i1++)
+                mySql.Append(")VALUES(");
+                for (int i = 0; i < strValues.Length; i++)
                 {
-                    if (bolTypes[i1] == true)
+                    if (bolTypes[i] == true)
                     {
-                        mysSql.Append("'" + (strValues[i1] ?? "").Replace("'", "''") + "'");
+                        mySql.Append("'" + (strValues[i] ?? "").Replace("'", "''") + "'");
                     }
                     else
                     {
-                        if ("" == strValues[i1]) mysSql.Append("0");
-                        mysSql.Append(strValues[i1]);
+                        if ("" == strValues[i]) mySql.Append("0");
+                        mySql.Append(strValues[i]);
                     }
-                    if (i1 != (strValues.Length - 1)) mysSql.Append(",");
+                    if (i != (strValues.Length - 1)) mySql.Append(",");
                 }
-                mysSql.Append(")");
-                SqlCommand mysCmd = getCmd(mysSql.ToString() + "SELECT  @@IDENTITY  as  'ID'");
-                int intReturn = int.Parse(mysCmd.ExecuteScalar().ToString());
+                mySql.Append(")");
+                SqlCommand myCmd = getCmd(mySql.ToString() + "SELECT  @@IDENTITY  as  'ID'");
+                int intReturn = int.Parse(myCmd.ExecuteScalar().ToString());
                 conn.Close();
                 return intReturn;
             }
@@ -326,7 +326,7 @@ namespace Tellevia.Common
 
                 StringBuilder mySql = new StringBuilder();
                 mySql.Append("UPDATE ");
-                mySql.Append(table.ToString());
+                mySql.Append(table);
                 mySql.Append(" SET ");
                 for (int i = 0; i < strColumns.Length; i++)
                 {
@@ -349,8 +349,8 @@ namespace Tellevia.Common
                 mySql.Append(" WHERE ");
                 mySql.Append(strWhereClause);
 
-                SqlCommand mysCmd = getCmd(mySql.ToString());
-                int intReturn = mysCmd.ExecuteNonQuery();
+                SqlCommand myCmd = getCmd(mySql.ToString());
+                int intReturn = myCmd.ExecuteNonQuery();
                 conn.Close();
                 if (intReturn > 0) return true;
                 else return false;
@@ -387,11 +387,11 @@ namespace Tellevia.Common
             {
                 StringBuilder mySql = new StringBuilder();
                 mySql.Append("DELETE FROM ");
-                mySql.Append(table.ToString());
+                mySql.Append(table);
                 mySql.Append(" WHERE ");
                 mySql.Append(strWhereClause);
-                SqlCommand mysCmd = getCmd(mySql.ToString());
-                int intReturn = mysCmd.ExecuteNonQuery();
+                SqlCommand myCmd = getCmd(mySql.ToString());
+                int intReturn = myCmd.ExecuteNonQuery();
                 conn.Close();
                 if (intReturn > 0) return true;
                 else return false;
@@ -418,7 +418,7 @@ namespace Tellevia.Common
                 myAdap.SelectCommand.Connection = getConn();
                 myAdap.SelectCommand.CommandText = "GetLocation";
                 myAdap.SelectCommand.CommandType = CommandType.StoredProcedure;
-                SqlParameter para = new SqlParameter("@IP", System.Data.SqlDbType.NVarChar);
+                SqlParameter para = new SqlParameter("@IP", SqlDbType.NVarChar);
                 para.Direction = ParameterDirection.Input;
                 para.Value = strIP;
                 myAdap.SelectCommand.Parameters.Add(para);
