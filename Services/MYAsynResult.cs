@@ -3,7 +3,7 @@ using System;
 namespace Services
 {
     /// <summary>
-    /// Completion happens only through repay, which Add triggers.
+    /// Completion happens only through Complete, which Add triggers.
     /// </summary>
     public class MYAsynResult : IAsyncResult
     {
@@ -53,7 +53,7 @@ namespace Services
         /// <summary>
         /// 回调的执行
         /// </summary>
-        public void repay()
+        public void Complete()
         {
             // Set before the callback so the callback already sees IsCompleted as true.
             IsCompleted = true;

@@ -25,10 +25,10 @@ namespace Services
                 if (CacheList.list.Count > 0)
                 {
 
-                    foreach (var cb in CacheList.list)
+                    foreach (var result in CacheList.list)
                     {
                         // Completes one waiting client request by running its stored callback.
-                        cb.repay();
+                        result.Complete();
 
                     }
                     //一次性调用完以后，对列表进行清空
